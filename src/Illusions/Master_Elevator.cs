@@ -1,0 +1,63 @@
+namespace Illusions
+{
+    class Master_Elevator:Master
+    {
+        int countLevels = 0;
+        int actualLevel = 0;
+        float LevelHeight;
+        GameObject GO_Plattf;
+        GameObject GO_Contr;
+        bool moving= false;
+        public Master_Elevator(GameObject tmpPlattf, GameObject tmpContr,float tmpLevelHeight, int tmpCountLevels)
+        {
+            this.GO_Plattf = tmpPlattf;
+            this.GO_Contr = tmpContr;
+            this.LevelHeight = tmpLevelHeight;
+            this.countLevels = tmpCountLevels;
+            GO_Plattf.Master = this;
+            GO_Contr.Master = this;
+        }
+
+
+        /// <summary>
+        /// Only the platform's arrival ends the ride; both movers are dropped so the controller
+        /// stops with it.
+        /// </summary>
+        public void HandlePU_Event(PositionUpdater PU, string PU_Event)
+        {
+            if ((PU.G == this.GO_Plattf) && (PU_Event == PU_EventTypes.ReachedPostion))
+            {
+                GO_Contr.PU = null;
+                GO_Plattf.PU = null;
+                moving = false;
+            }
+        }
+
+        public void HandleGO_Event(GameObject GO, string GO_Event) //handles GO_Event - not neccessarily! at the time of receiving
+        {
+
+            // The moving flag ignores further use until the current ride ends.
+            if ((GO == GO_Contr) && !moving)
+            {
+                // Both targets are one unit straight up, so both fly upward by LevelHeight
+                // together.
+                GO_Plattf.PU = new PU_VectorFly(GO_Plattf.Position + new Microsoft.DirectX.Vector3(0,1,0), GO_Plattf, LevelHeight, this);
+                GO_Contr.PU = new PU_VectorFly(GO_Contr.Position + new Microsoft.DirectX.Vector3(0, 1, 0), GO_Contr, LevelHeight, this);
+                moving = true;
+            }
+        }
+        public void HandleCollisionEvent(InterceptionConnector IC, GameObject GO, GameObject Opposite)
+        {
+            // Front below 1000 means a front ray touched the controller, since 1000 is the
+            // no-contact default.
+            if (GO_Contr == IC.DestinationObject && IC.InterceptionType.Front < 1000)
+            {
+                this.HandleGO_Event(GO_Contr, GO_EventTypes.Used);
+            }
+        }
+        public void Touch()
+        {
+        }
+    }
+    
+}
