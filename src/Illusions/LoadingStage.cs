@@ -94,7 +94,7 @@ namespace Illusions
 
             GOT.VO = new VisibleObject(device);
             // Überprüfen, ob es x-Datei in diesem Ordner gibt
-            FileInfo F = new FileInfo("Objects\\" + ObjectName + "\\" + ObjectName + ".x");
+            FileInfo F = new FileInfo(Path.Combine("Objects", ObjectName, ObjectName + ".x"));
             if (F.Exists)
             {
                 GOT.VO = CreateVisibleObject(ref device, @"Objects\" + ObjectName, ObjectName + ".x", scaling);
