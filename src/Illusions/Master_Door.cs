@@ -90,11 +90,10 @@ namespace Illusions
 
         public void HandleCollisionEvent(InterceptionConnector IC, GameObject GO, GameObject Opposite)
         {
-            // A collision while moving decrements Step, which presumably holds the door back for
-            // that frame.
+            // A collision while moving changes nothing: the door is not held back (the mass rule
+            // holds the lighter object), so it still travels its full width.
             if (this.opening || this.closing)
             {
-                GO_Door.PU.Step--;
             }
             else
             {
