@@ -100,6 +100,11 @@ namespace Microsoft.DirectX.DirectInput
                     lastX = e.X;
                     lastY = e.Y;
                 };
+                // Wo der Zeiger wieder hereinkommt, beginnt die Bewegung neu
+                parent.MouseLeave += delegate(object sender, EventArgs e)
+                {
+                    pointerSeen = false;
+                };
             }
         }
 
