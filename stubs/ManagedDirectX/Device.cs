@@ -62,19 +62,22 @@ namespace Microsoft.DirectX.Direct3D
         }
     }
 
-    public class Lights
+    /// <summary>
+    /// Numbered states such as Lights[i] and SamplerState[i], made on first use.
+    /// </summary>
+    public class StateList<T> where T : class, new()
     {
-        Light[] lights = new Light[8];
+        T[] states = new T[8];
 
-        public Light this[int index]
+        public T this[int index]
         {
             get
             {
-                if (lights[index] == null)
+                if (states[index] == null)
                 {
-                    lights[index] = new Light();
+                    states[index] = new T();
                 }
-                return lights[index];
+                return states[index];
             }
         }
     }
@@ -87,23 +90,6 @@ namespace Microsoft.DirectX.Direct3D
         public TextureAddress AddressV;
     }
 
-    public class SamplerStates
-    {
-        Sampler[] samplers = new Sampler[8];
-
-        public Sampler this[int index]
-        {
-            get
-            {
-                if (samplers[index] == null)
-                {
-                    samplers[index] = new Sampler();
-                }
-                return samplers[index];
-            }
-        }
-    }
-
     public class Transforms
     {
         public Matrix World;
@@ -114,8 +100,8 @@ namespace Microsoft.DirectX.Direct3D
     public class Device
     {
         public RenderStates RenderState = new RenderStates();
-        public Lights Lights = new Lights();
-        public SamplerStates SamplerState = new SamplerStates();
+        public StateList<Light> Lights = new StateList<Light>();
+        public StateList<Sampler> SamplerState = new StateList<Sampler>();
         public Transforms Transform = new Transforms();
         public Material Material;
 

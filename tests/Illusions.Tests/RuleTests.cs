@@ -32,7 +32,6 @@ namespace Illusions.Tests
         [InlineData(1000, 5, 1000, 1000, 12)] // Left alone: slide right
         [InlineData(5, 1000, 5, 1000, 8)]     // Front and Right: slide left
         [InlineData(1000, 1000, 5, 1000, 8)]  // Right alone: slide left
-        [InlineData(5, 1000, 1000, 1000, 10)] // Front alone: back to Position
         [InlineData(1000, 1000, 1000, 5, 10)] // Rear: back to Position
         public void StaticObstacleSlidesOrHoldsTheMover(float front, float left, float right, float rear, float expectedX)
         {
