@@ -124,12 +124,12 @@ namespace Microsoft.DirectX.Direct3D
         {
             closestHit = new IntersectInformation();
             double best = double.MaxValue;
+            double[] d = { rayDir.X, rayDir.Y, rayDir.Z };
             for (int i = 0; i < triangles.Length; i += 3)
             {
                 Vector3 v0 = positions[triangles[i]], v1 = positions[triangles[i + 1]], v2 = positions[triangles[i + 2]];
                 double[] e1 = { v1.X - (double)v0.X, v1.Y - (double)v0.Y, v1.Z - (double)v0.Z };
                 double[] e2 = { v2.X - (double)v0.X, v2.Y - (double)v0.Y, v2.Z - (double)v0.Z };
-                double[] d = { rayDir.X, rayDir.Y, rayDir.Z };
                 double[] s = { rayPos.X - (double)v0.X, rayPos.Y - (double)v0.Y, rayPos.Z - (double)v0.Z };
                 double[] p = Cross(d, e2);
                 double det = Dot(e1, p);
