@@ -8,6 +8,7 @@ namespace Illusions
         GameObject GO_Plattf;
         GameObject GO_Contr;
         bool moving= false;
+        int direction = 1;
         public Master_Elevator(GameObject tmpPlattf, GameObject tmpContr,float tmpLevelHeight, int tmpCountLevels)
         {
             this.GO_Plattf = tmpPlattf;
@@ -39,10 +40,16 @@ namespace Illusions
             // The moving flag ignores further use until the current ride ends.
             if ((GO == GO_Contr) && !moving)
             {
-                // Both targets are one unit straight up, so both fly upward by LevelHeight
+                // Each use rides one level, up to the top level and then down again to level 0.
+                if (actualLevel + direction < 0 || actualLevel + direction >= countLevels)
+                {
+                    direction = -direction;
+                }
+                actualLevel = actualLevel + direction;
+                // Both targets are one unit straight up or down, so both fly by LevelHeight
                 // together.
-                GO_Plattf.PU = new PU_VectorFly(GO_Plattf.Position + new Microsoft.DirectX.Vector3(0,1,0), GO_Plattf, LevelHeight, this);
-                GO_Contr.PU = new PU_VectorFly(GO_Contr.Position + new Microsoft.DirectX.Vector3(0, 1, 0), GO_Contr, LevelHeight, this);
+                GO_Plattf.PU = new PU_VectorFly(GO_Plattf.Position + new Microsoft.DirectX.Vector3(0, direction, 0), GO_Plattf, LevelHeight, this);
+                GO_Contr.PU = new PU_VectorFly(GO_Contr.Position + new Microsoft.DirectX.Vector3(0, direction, 0), GO_Contr, LevelHeight, this);
                 moving = true;
             }
         }

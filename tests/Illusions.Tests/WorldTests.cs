@@ -86,5 +86,25 @@ namespace Illusions.Tests
             Assert.InRange(controller.Position.Y, 8 + 90, 8 + 96);
             Assert.Equal(standingY + 98, game.Player.Position.Y);
         }
+
+        [Fact]
+        public void EachUseRidesTheElevatorOneLevelUpToTheTopThenDown()
+        {
+            Game game = new Game();
+            GameObject platform = (GameObject)game.Get("E_Plattf");
+            GameObject controller = (GameObject)game.Get("E_Contr");
+            Master_Elevator master = (Master_Elevator)game.Get("ME");
+
+            // five levels: 0 to 4, then back down
+            foreach (int level in new[] { 1, 2, 3, 4, 3, 2, 1, 0 })
+            {
+                master.HandleGO_Event(controller, GO_EventTypes.Used);
+                game.Frames(50);
+                Assert.Null(platform.PU);
+                Assert.Equal(98 * level, platform.Position.Y);
+                // the controller stops with the platform, a step short of it
+                Assert.Equal(8 + 96 * level, controller.Position.Y);
+            }
+        }
     }
 }
