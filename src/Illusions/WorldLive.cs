@@ -192,21 +192,21 @@ namespace Illusions
             }
 
             // 2. Schritt - Ueberpruefe alle Kollideable-Moving-Objekte
-            if (MovingGameObjects.Count > 1)
+            if (CollideableMovingGameObjects.Count > 1)
             {
-                for (int i = 0; i < this.MovingGameObjects.Count - 1; i++)
+                for (int i = 0; i < this.CollideableMovingGameObjects.Count - 1; i++)
                 {
-                    for (int ii = i+1; ii < this.MovingGameObjects.Count; ii++)
+                    for (int ii = i+1; ii < this.CollideableMovingGameObjects.Count; ii++)
                     {
                         // wenn Objekte in der noetigen Naehe zueinander stehen, erst dann rechnen
-                        if (WorldMath.ObjectIsNear(MovingGameObjects[i], MovingGameObjects[ii]))
+                        if (WorldMath.ObjectIsNear(CollideableMovingGameObjects[i], CollideableMovingGameObjects[ii]))
                         {
-                            // Rays come from MovingGameObjects[i] and are tested against the mesh
+                            // Rays come from CollideableMovingGameObjects[i] and are tested against the mesh
                             // of [ii], so [i] becomes the connector's SourceObject.
-                            tmpIT = this.RayIntercepted(MovingGameObjects[ii], MovingGameObjects[i]);
+                            tmpIT = this.RayIntercepted(CollideableMovingGameObjects[ii], CollideableMovingGameObjects[i]);
                             if (tmpIT.countInterceptionRays > 0)
                             {
-                                this.ICConnectors.Add(new InterceptionConnector(MovingGameObjects[i], MovingGameObjects[ii], tmpIT));
+                                this.ICConnectors.Add(new InterceptionConnector(CollideableMovingGameObjects[i], CollideableMovingGameObjects[ii], tmpIT));
                             }
                         }
                     }

@@ -87,6 +87,29 @@ namespace Illusions.Tests
         }
 
         [Fact]
+        public void OnlyCollideableMoversAreTestedAgainstEachOther()
+        {
+            Game game = new Game();
+            Microsoft.DirectX.Direct3D.Device device = (Microsoft.DirectX.Direct3D.Device)game.Get("device");
+            game.Place(0, 0, 50, 0);
+            WorldMath.GameObject_DeriveRays(game.Player);
+            WorldLive world = new WorldLive();
+            world.AddGameObject(game.Player);
+            foreach (bool collideable in new[] { true, false })
+            {
+                // a door 8 in front of the player
+                GameObjectType door = LoadingStage.CreatGameObjectType(ref device, "door_hightech1", 1);
+                door.Collideable = collideable;
+                world.AddGameObject(new GameObject(door, "door", new Vector3(0, 0, 60), 0, 0, true));
+            }
+
+            world.CheckInterceptions();
+
+            Assert.Single(world.ICConnectors);
+            Assert.Equal(8, world.ICConnectors[0].InterceptionType.Front, 4);
+        }
+
+        [Fact]
         public void DefinitionFileSkipsLinesKeepsLastValueAndDefaultsOptionalKeys()
         {
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
