@@ -26,7 +26,24 @@ namespace Illusions
 
         public override void Move()
         {
-            KeyboardState keys = Ctrl_Keyboard.GetCurrentKeyboardState();
+            KeyboardState keys;
+            try
+            {
+                keys = Ctrl_Keyboard.GetCurrentKeyboardState();
+            }
+            catch (InputException)
+            {
+                // Nach Fokusverlust neu anfordern; bis dahin gibt es keine Eingabe
+                try
+                {
+                    Ctrl_Keyboard.Acquire();
+                    Ctrl_Mouse.Acquire();
+                }
+                catch (InputException)
+                {
+                }
+                return;
+            }
 
             // Esc beendet das Spiel
             if (keys[Key.Escape])

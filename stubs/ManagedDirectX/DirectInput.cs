@@ -1,5 +1,7 @@
 // Stand-in for Managed DirectX (DirectInput), which these machines can't run: the keyboard and mouse
-// devices read the key and mouse events of the window given to SetCooperativeLevel.
+// devices read the key and mouse events of the window given to SetCooperativeLevel. In the
+// foreground level a device is unacquired when that window loses the focus, and reading it then
+// throws until Acquire is called again.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -15,6 +17,13 @@ namespace Microsoft.DirectX.DirectInput
     {
         public static readonly Guid Keyboard = Guid.NewGuid();
         public static readonly Guid Mouse = Guid.NewGuid();
+    }
+
+    public class InputException : Exception
+    {
+        public InputException(string message) : base(message)
+        {
+        }
     }
 
     public class KeyboardState
@@ -66,7 +75,7 @@ namespace Microsoft.DirectX.DirectInput
 
         Guid deviceGuid;
         HashSet<Key> held = new HashSet<Key>();
-        bool pointerSeen;
+        bool pointerSeen, acquired;
         int lastX, lastY, movedX, movedY;
 
         public Device(Guid deviceGuid)
@@ -76,6 +85,18 @@ namespace Microsoft.DirectX.DirectInput
 
         public void SetCooperativeLevel(Control parent, CooperativeLevelFlags flags)
         {
+            if ((flags & CooperativeLevelFlags.Foreground) != 0)
+            {
+                // Das Fenster verliert den Fokus: die Eingabe geht verloren
+                parent.LostFocus += delegate(object sender, EventArgs e)
+                {
+                    acquired = false;
+                    held.Clear();
+                    pointerSeen = false;
+                    movedX = 0;
+                    movedY = 0;
+                };
+            }
             if (deviceGuid == SystemGuid.Keyboard)
             {
                 parent.KeyDown += delegate(object sender, KeyEventArgs e)
@@ -110,10 +131,12 @@ namespace Microsoft.DirectX.DirectInput
 
         public void Acquire()
         {
+            acquired = true;
         }
 
         public KeyboardState GetCurrentKeyboardState()
         {
+            if (!acquired) throw new InputException("The keyboard is not acquired");
             return new KeyboardState(new HashSet<Key>(held));
         }
 
@@ -121,6 +144,7 @@ namespace Microsoft.DirectX.DirectInput
         {
             get
             {
+                if (!acquired) throw new InputException("The mouse is not acquired");
                 MouseState state = new MouseState(movedX, movedY);
                 movedX = 0;
                 movedY = 0;

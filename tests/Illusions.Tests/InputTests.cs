@@ -60,6 +60,23 @@ namespace Illusions.Tests
         }
 
         [Fact]
+        public void LosingTheFocusDropsHeldKeysAndPlayGoesOn()
+        {
+            Game game = new Game();
+            game.Place(10, 0, 20, 0);
+            game.Key(Keys.Up, true);
+
+            game.Call("OnLostFocus", EventArgs.Empty);
+            game.Player.PU.Move();
+            game.Player.PU.Move();
+
+            Assert.Equal(20, game.Player.PreCalcPosition.Z, 4);
+            game.Key(Keys.Up, true);
+            game.Player.PU.Move();
+            Assert.Equal(24, game.Player.PreCalcPosition.Z, 4);
+        }
+
+        [Fact]
         public void EscapeSetsExitAndTheNextFrameEndsWithoutError()
         {
             Game game = new Game();
