@@ -61,7 +61,7 @@ namespace Illusions
             device.SamplerState[0].AddressV = TextureAddress.Wrap;
             
             device.RenderState.SourceBlend = Blend.SourceAlpha;
-            device.RenderState.DestinationBlend = Blend.SourceAlpha;
+            device.RenderState.DestinationBlend = Blend.InvSourceAlpha;
         }
 
         // liefert die passenden Himmelsdaten
@@ -183,7 +183,7 @@ namespace Illusions
                     // colour, which would leave faces black under ambient light.
                     vo.Materials[i].Ambient = vo.Materials[i].Diffuse;
 
-                    if ((path + "\\" + mtrl[i].TextureFilename != null) && (path + "\\" + mtrl[i].TextureFilename != string.Empty))
+                    if ((mtrl[i].TextureFilename != null) && (mtrl[i].TextureFilename != string.Empty))
                     {
                         // A texture that fails to load leaves its slot null; drawing continues
                         // without it.

@@ -94,6 +94,7 @@ namespace WindowsApplication1
             if (WorldLive.Exit == true)
             {
                 Application.Exit();
+                return;
             }
 
 

@@ -20,7 +20,7 @@ namespace Microsoft.DirectX.Direct3D
     public enum LightType { Point, Spot, Directional }
     public enum TextureFilter { None, Point, Linear, Anisotropic }
     public enum TextureAddress { Wrap, Mirror, Clamp }
-    public enum Blend { Zero, One, SourceAlpha }
+    public enum Blend { Zero, One, SourceAlpha, InvSourceAlpha }
     [Flags]
     public enum ClearFlags { Target = 1, ZBuffer = 2, Stencil = 4 }
 
