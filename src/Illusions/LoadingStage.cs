@@ -84,7 +84,7 @@ namespace Illusions
         }
 
         // liefert die passenden Beschreibungsdaten
-        public static GameObjectType CreatGameObjectType(ref Device device, String ObjectName, float scaling)
+        public static GameObjectType CreateGameObjectType(ref Device device, String ObjectName, float scaling)
         {
             GameObjectType GOT = new GameObjectType();
 

@@ -165,17 +165,17 @@ namespace WindowsApplication1
         private void LoadMeshes()
         {
             IConsole = new IConsole(WorldLive);
-            Floor = LoadingStage.CreatGameObjectType(ref device, "floor_asphalt", scaling);
-            Cube = LoadingStage.CreatGameObjectType(ref device, "building_detailed1", scaling);
-            Cube2 = LoadingStage.CreatGameObjectType(ref device, "building_high1", scaling);
-            Strasse = LoadingStage.CreatGameObjectType(ref device, "path_strasse", scaling);
-            Strasse_Kreuzung = LoadingStage.CreatGameObjectType(ref device, "path_strasse_kreuzung", scaling);
-            Player = LoadingStage.CreatGameObjectType(ref device, "ViewPoint", scaling);
-            DoorHightech = LoadingStage.CreatGameObjectType(ref device, "door_hightech1", scaling);
-            WindowWide = LoadingStage.CreatGameObjectType(ref device, "window_224_64", scaling);
-            ElevatorPlattform = LoadingStage.CreatGameObjectType(ref device, "aufzug", scaling);
-            ElevatorCave = LoadingStage.CreatGameObjectType(ref device, "Elevator_Cave", scaling);
-            ElevatorController = LoadingStage.CreatGameObjectType(ref device, "Elevator_Controller", scaling);
+            Floor = LoadingStage.CreateGameObjectType(ref device, "floor_asphalt", scaling);
+            Cube = LoadingStage.CreateGameObjectType(ref device, "building_detailed1", scaling);
+            Cube2 = LoadingStage.CreateGameObjectType(ref device, "building_high1", scaling);
+            Strasse = LoadingStage.CreateGameObjectType(ref device, "path_strasse", scaling);
+            Strasse_Kreuzung = LoadingStage.CreateGameObjectType(ref device, "path_strasse_kreuzung", scaling);
+            Player = LoadingStage.CreateGameObjectType(ref device, "ViewPoint", scaling);
+            DoorHightech = LoadingStage.CreateGameObjectType(ref device, "door_hightech1", scaling);
+            WindowWide = LoadingStage.CreateGameObjectType(ref device, "window_224_64", scaling);
+            ElevatorPlattform = LoadingStage.CreateGameObjectType(ref device, "aufzug", scaling);
+            ElevatorCave = LoadingStage.CreateGameObjectType(ref device, "Elevator_Cave", scaling);
+            ElevatorController = LoadingStage.CreateGameObjectType(ref device, "Elevator_Controller", scaling);
             
 
             // The player starts invisible so its own mesh does not block the view, with AngleX of

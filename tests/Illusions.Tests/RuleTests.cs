@@ -98,7 +98,7 @@ namespace Illusions.Tests
             foreach (bool collideable in new[] { true, false })
             {
                 // a door 8 in front of the player
-                GameObjectType door = LoadingStage.CreatGameObjectType(ref device, "door_hightech1", 1);
+                GameObjectType door = LoadingStage.CreateGameObjectType(ref device, "door_hightech1", 1);
                 door.Collideable = collideable;
                 world.AddGameObject(new GameObject(door, "door", new Vector3(0, 0, 60), 0, 0, true));
             }
@@ -121,7 +121,7 @@ namespace Illusions.Tests
             {
                 File.WriteAllText(file, required + "a line without value\nMoving=false\nMoving=true\nSpeed=fast\nCollideable=true\n");
                 Microsoft.DirectX.Direct3D.Device device = null;
-                GameObjectType type = LoadingStage.CreatGameObjectType(ref device, "RuleTestType", 1);
+                GameObjectType type = LoadingStage.CreateGameObjectType(ref device, "RuleTestType", 1);
 
                 Assert.True(type.Moving);
                 Assert.Equal(3, type.yLen);
@@ -131,7 +131,7 @@ namespace Illusions.Tests
                 Assert.Equal(25, type.VO.Center.Y);
 
                 File.WriteAllText(file, required + "Moving=true\n");
-                Assert.ThrowsAny<Exception>(() => LoadingStage.CreatGameObjectType(ref device, "RuleTestType", 1));
+                Assert.ThrowsAny<Exception>(() => LoadingStage.CreateGameObjectType(ref device, "RuleTestType", 1));
             }
             finally
             {
