@@ -51,7 +51,7 @@ namespace Illusions
         {
            
             // Arriving while not opening is treated as the end of closing.
-            if (PU_Event == PU_EventTypes.ReachedPostion)
+            if (PU_Event == PU_EventTypes.ReachedPosition)
             {
                 if (this.opening)
                 {

@@ -26,7 +26,7 @@ namespace Illusions
         /// </summary>
         public void HandlePU_Event(PositionUpdater PU, string PU_Event)
         {
-            if ((PU.G == this.GO_Plattf) && (PU_Event == PU_EventTypes.ReachedPostion))
+            if ((PU.G == this.GO_Plattf) && (PU_Event == PU_EventTypes.ReachedPosition))
             {
                 GO_Contr.PU = null;
                 GO_Plattf.PU = null;

@@ -36,7 +36,7 @@ namespace Illusions
             {
                 if (Master != null)
                 {
-                    Master.HandlePU_Event(this, PU_EventTypes.ReachedPostion);
+                    Master.HandlePU_Event(this, PU_EventTypes.ReachedPosition);
                 }
                 else
                 {

@@ -5,7 +5,7 @@ namespace Illusions
     /// </summary>
     static class PU_EventTypes
     {
-        public static string ReachedPostion = "ReachedPosition";
+        public static string ReachedPosition = "ReachedPosition";
     }
 
     static class GO_EventTypes
