@@ -16,19 +16,19 @@ namespace Illusions
         /// </summary>
         public static void InitializeDevice(ref Device device, WindowsApplication1.DisplayForm Form)
         {
-            PresentParameters Paramaters = new PresentParameters();
-            Paramaters.Windowed = true;
-            Paramaters.BackBufferWidth = 1280;
-            Paramaters.BackBufferHeight = 1024;
-            Paramaters.BackBufferFormat = Format.X8R8G8B8;
+            PresentParameters Parameters = new PresentParameters();
+            Parameters.Windowed = true;
+            Parameters.BackBufferWidth = 1280;
+            Parameters.BackBufferHeight = 1024;
+            Parameters.BackBufferFormat = Format.X8R8G8B8;
 
-            Paramaters.Windowed = false;
-            Paramaters.SwapEffect = SwapEffect.Discard;
-            Paramaters.AutoDepthStencilFormat = DepthFormat.D16;
-            Paramaters.EnableAutoDepthStencil = true;
+            Parameters.Windowed = false;
+            Parameters.SwapEffect = SwapEffect.Discard;
+            Parameters.AutoDepthStencilFormat = DepthFormat.D16;
+            Parameters.EnableAutoDepthStencil = true;
 
 
-            device = new Device(0, DeviceType.Hardware, Form, CreateFlags.HardwareVertexProcessing, Paramaters);
+            device = new Device(0, DeviceType.Hardware, Form, CreateFlags.HardwareVertexProcessing, Parameters);
             
             device.RenderState.Lighting = true;
 
